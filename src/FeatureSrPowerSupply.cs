@@ -8,6 +8,8 @@ using NetworkLayout;
 
 internal class PowerSupplyDriver : SrPowerSupplyScriptBase
 {
+	private readonly CommunicationInterfaceProxy _commInterfaceProxy;
+
 	public PowerSupplyDriver( ICommunicationManager commManager )
 		: base( commManager )
 	{
@@ -16,12 +18,12 @@ internal class PowerSupplyDriver : SrPowerSupplyScriptBase
 
 	public override List<ushort> UsedMemoryBanks() => new List<ushort> { ( ushort )ConstantProvider.cb( 5 ) };
 
-	protected override void __n5af0acca57065538ce20fc86( NetworkNode node )
+	protected override void ReadSrPowerSupplyEnabledMessage( NetworkNode node )
 	{
 		ReadMemoryBank( ( ushort )ConstantProvider.cb( 5 ), ( byte )ConstantProvider.cb( 3 ), ( byte )ConstantProvider.cb( 0 ), HandleMessage, node );
 	}
 
-	protected override void HandleStatusReply( CommunicationMessage message )
+	protected override void HandleMessage( CommunicationMessage message )
 	{
 		// This index and value pair must match the encoding that WriteEnabledAt writes, or a value
 		// just written reads back inverted.

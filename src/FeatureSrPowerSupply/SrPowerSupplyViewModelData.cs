@@ -189,10 +189,10 @@ namespace FeatureSrPowerSupply
             // references taken from the old parameters stop tracking this model.
             this.Parameters = new Dictionary<string, Parameter>
             {
-                                    { FeatureSet.SrPowerSupply.SrPsuCurrentSelect, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuCurrentSelect, FeatureSrPowerSupply.Strings.CurrentSelectName) },
-                                    { FeatureSet.SrPowerSupply.SrPsuAutoDisable, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuAutoDisable, FeatureSrPowerSupply.Strings.AutoDisableName) },
-                                    { FeatureSet.SrPowerSupply.SrPsuHeartBeat, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuHeartBeat, FeatureSrPowerSupply.Strings.HeartBeatName) },
-                                    { FeatureSet.SrPowerSupply.SrPsuLastGasp, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuLastGasp, FeatureSrPowerSupply.Strings.LastGaspName) },
+                                    { FeatureSet.SrPowerSupply.SrPsuCurrentSelect, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuCurrentSelect, Strings.CurrentSelectName) },
+                                    { FeatureSet.SrPowerSupply.SrPsuAutoDisable, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuAutoDisable, Strings.AutoDisableName) },
+                                    { FeatureSet.SrPowerSupply.SrPsuHeartBeat, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuHeartBeat, Strings.HeartBeatName) },
+                                    { FeatureSet.SrPowerSupply.SrPsuLastGasp, new Parameter<bool>(FeatureSet.SrPowerSupply.SrPsuLastGasp, Strings.LastGaspName) },
             };
         }
 
