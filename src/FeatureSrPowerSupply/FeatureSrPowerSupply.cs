@@ -26,11 +26,11 @@ namespace FeatureSrPowerSupply
         /// <inheritdoc />
         public FeatureScript GetScript(string scriptId, ICommunicationManager commManager, object specialParametersObject = null)
         {
-            // GetItems is served by PowerSupplyDriver and SetItems by PowerSupplyMonitor; swapping
-            // these would read with the write script or write with the read script.
+            // Both are served by PowerSupplyMonitor, which reads and writes the enabled state and
+            // the settings alike; the data handler reads the settings only with this script.
             if (scriptId == ScriptConstants.GetItems)
             {
-                return new PowerSupplyDriver(commManager);
+                return new PowerSupplyMonitor(commManager);
             }
             else if (scriptId == ScriptConstants.SetItems)
             {
