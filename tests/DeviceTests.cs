@@ -34,19 +34,17 @@ public class DeviceTests
     {
         var bank = _device.GetMemoryBank(_node, Bank);
 
-        _model.FeatureEnabled = true;
-        Write(_handler.WriteEnabled);
-        Assert.True(bank.Locked);
-        Assert.False(_device.IsPowerSupplyEnabled(_node));
-        Read(_handler.ReadEnabled);
-        Assert.True(_handler.TempModel.FeatureEnabled);
+        // On first, then off: the power supply is enabled only once the feature is turned off.
+        foreach (var enabled in new[] { true, false })
+        {
+            _model.FeatureEnabled = enabled;
+            Write(_handler.WriteEnabled);
+            Assert.True(bank.Locked);
+            Assert.Equal(!enabled, _device.IsPowerSupplyEnabled(_node));
+            Read(_handler.ReadEnabled);
+            Assert.Equal(enabled, _handler.TempModel.FeatureEnabled);
+        }
 
-        _model.FeatureEnabled = false;
-        Write(_handler.WriteEnabled);
-        Assert.True(bank.Locked);
-        Assert.True(_device.IsPowerSupplyEnabled(_node));
-        Read(_handler.ReadEnabled);
-        Assert.False(_handler.TempModel.FeatureEnabled);
         Assert.Empty(_errors);
     }
 
