@@ -90,20 +90,23 @@ internal class SrPowerSupplyFeatureConverter : IFeatureConversion
     {
         if (data.FeatureVersion == 2 && targetVersion < 2)
         {
-            // Only the version number is lowered; any later items already in ItemData are left in
-            // place. ConversionPossible must approve the downgrade first so nothing that matters
-            // is kept there.
+            // The version number is lowered and the later items are dropped. ConversionPossible
+            // must approve the downgrade first so nothing that matters is lost.
             RemoveItems(data);
         }
     }
 
     /// <summary>
-    /// Sets the feature back to the earlier version.
+    /// Sets the feature back to the earlier version and removes the items it does not know.
     /// </summary>
     /// <param name="data">The data containing this feature.</param>
     private static void RemoveItems(FeatureData data)
     {
         data.FeatureVersion = 1;
+        data.ItemData.Remove(FeatureSet.SrPowerSupply.SrPsuCurrentSelect);
+        data.ItemData.Remove(FeatureSet.SrPowerSupply.SrPsuAutoDisable);
+        data.ItemData.Remove(FeatureSet.SrPowerSupply.SrPsuHeartBeat);
+        data.ItemData.Remove(FeatureSet.SrPowerSupply.SrPsuLastGasp);
     }
 
     /// <summary>

@@ -66,7 +66,9 @@ public class FeatureDataTests
     {
         var handler = Handler(NewModel(1));
 
-        Assert.False(handler.SetFeatureData(Saved(NewModel(2, enabled: false, supported: true)), true, true).FeatureEnabled);
+        var disabledWithLaterItems = Saved(NewModel(2, enabled: false, supported: true));
+        Assert.False(handler.SetFeatureData(disabledWithLaterItems, true, true).FeatureEnabled);
+        Assert.Equal(new[] { FeatureSet.SrPowerSupply.Enabled }, disabledWithLaterItems.ItemData.Keys);
         Assert.True(handler.SetFeatureData(Saved(NewModel(2, enabled: true)), true, true).FeatureEnabled);
         Assert.Empty(_errors);
 
