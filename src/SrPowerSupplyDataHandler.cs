@@ -180,12 +180,15 @@ internal class SrPowerSupplyDataHandler : FeatureDataHandlerBase, IFileDataHandl
 
         FeatureItemData dataItem = data.ItemData[FeatureSet.SrPowerSupply.Enabled];
 
-        result.FeatureEnabled = (bool) dataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.Enabled];
+        if (allowLoadingEnabled)
+        {
+            result.FeatureEnabled = (bool) dataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.Enabled];
+        }
 
         FeatureItemData highestDataItem;
         // Unlike saving, loading reads all four items without checking that they exist, so a
         // missing key throws here.
-        if (Model.FeatureVersion > 1)
+        if (allowLoadingConfiguration && Model.FeatureVersion > 1)
         {
             highestDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuCurrentSelect];
             result.CurrentSelect.Value =
