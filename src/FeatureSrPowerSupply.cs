@@ -50,7 +50,7 @@ internal class PowerSupplyDriver : SrPowerSupplyScriptBase
 		UnlockMemoryBank( ( ushort )ConstantProvider.cb( 5 ), node );
 
 		// The buffer length and the index written must stay in step with the offset and index that
-		// HandleStatusReply reads.
+		// HandleMessage reads.
 		var data = new byte[ ConstantProvider.cb( 0 ) ];
 		data[ ConstantProvider.cb( 2 ) ] = ( byte )enableValue;
 		WriteMemoryBank( ( ushort )ConstantProvider.cb( 5 ), ( byte )ConstantProvider.cb( 3 ), data, node );
@@ -97,11 +97,11 @@ internal class PowerSupplyMonitor : PowerSupplyDriver
 
 		FeatureData[ FeatureSet.SrPowerSupply.SrPsuLastGasp ].Clear();
 
-		QueueAction( () => Psu_ReadMemoryBank( node ), FeatureSet.SrPowerSupply.Values, ( ReadWriteStatus )ConstantProvider.cb( 1 ), node );
+		QueueAction( () => ReadSettingsMessage( node ), FeatureSet.SrPowerSupply.Values, ( ReadWriteStatus )ConstantProvider.cb( 1 ), node );
 	}
 
 	/// <summary>
-	/// The values are written as given, starting at the same offset that Psu_ReadMemoryBank reads
+	/// The values are written as given, starting at the same offset that ReadSettingsMessage reads
 	/// from. The caller must lay them out the way the read handler decodes them.
 	/// </summary>
 	internal void QueueFeatureWrite( byte[] values, NetworkNode node )
@@ -109,9 +109,9 @@ internal class PowerSupplyMonitor : PowerSupplyDriver
 		QueueAction( () => SetSrPsuStatus( values, node ), FeatureSet.SrPowerSupply.Values, ( ReadWriteStatus )ConstantProvider.cb( 3 ), node );
 	}
 
-	private void Psu_ReadMemoryBank( NetworkNode node )
+	private void ReadSettingsMessage( NetworkNode node )
 	{
-		ReadMemoryBank( ( ushort )ConstantProvider.cb( 5 ), ( byte )ConstantProvider.cb( 6 ), ( byte )ConstantProvider.cb( 3 ), PsuBackup_BackgroundWorker_PsuStatusWebFetchCompleted, node );
+		ReadMemoryBank( ( ushort )ConstantProvider.cb( 5 ), ( byte )ConstantProvider.cb( 6 ), ( byte )ConstantProvider.cb( 3 ), HandleSettingsMessage, node );
 	}
 
 	private void SetSrPsuStatus( byte[] values, NetworkNode node )
@@ -125,19 +125,19 @@ internal class PowerSupplyMonitor : PowerSupplyDriver
 	/// Each flag is decoded with the same compare, so a byte equal to the constant means true.
 	/// Every other value means false.
 	/// </summary>
-	private void PsuBackup_BackgroundWorker_PsuStatusWebFetchCompleted( CommunicationMessage message )
+	private void HandleSettingsMessage( CommunicationMessage message )
 	{
-		var isCurrentSelectValid = message.Data[ ConstantProvider.cb( 2 ) ] == ConstantProvider.cb( 0 );
+		var isCurrentSelectEnabled = message.Data[ ConstantProvider.cb( 2 ) ] == ConstantProvider.cb( 0 );
 
-		var isAutoDisableValid = message.Data[ ConstantProvider.cb( 0 ) ] == ConstantProvider.cb( 0 );
+		var isAutoDisableEnabled = message.Data[ ConstantProvider.cb( 0 ) ] == ConstantProvider.cb( 0 );
 
 		var isHeartBeatEnabled = message.Data[ ConstantProvider.cb( 1 ) ] == ConstantProvider.cb( 0 );
 
 		var isLastGaspEnabled = message.Data[ ConstantProvider.cb( 4 ) ] == ConstantProvider.cb( 0 );
 
-		FeatureData[ FeatureSet.SrPowerSupply.SrPsuCurrentSelect ].Rows.Add( isCurrentSelectValid );
+		FeatureData[ FeatureSet.SrPowerSupply.SrPsuCurrentSelect ].Rows.Add( isCurrentSelectEnabled );
 
-		FeatureData[ FeatureSet.SrPowerSupply.SrPsuAutoDisable ].Rows.Add( isAutoDisableValid );
+		FeatureData[ FeatureSet.SrPowerSupply.SrPsuAutoDisable ].Rows.Add( isAutoDisableEnabled );
 
 		FeatureData[ FeatureSet.SrPowerSupply.SrPsuHeartBeat ].Rows.Add( isHeartBeatEnabled );
 
