@@ -185,26 +185,26 @@ internal class SrPowerSupplyDataHandler : FeatureDataHandlerBase, IFileDataHandl
             result.FeatureEnabled = (bool) dataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.Enabled];
         }
 
-        FeatureItemData highestDataItem;
+        FeatureItemData settingDataItem;
         // Unlike saving, loading reads all four items without checking that they exist, so a
         // missing key throws here.
         if (allowLoadingConfiguration && Model.FeatureVersion > 1)
         {
-            highestDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuCurrentSelect];
+            settingDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuCurrentSelect];
             result.CurrentSelect.Value =
-                (bool) highestDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuCurrentSelect];
+                (bool) settingDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuCurrentSelect];
 
-            highestDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuAutoDisable];
+            settingDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuAutoDisable];
             result.AutoDisable.Value =
-                (bool) highestDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuAutoDisable];
+                (bool) settingDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuAutoDisable];
 
-            highestDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuHeartBeat];
+            settingDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuHeartBeat];
             result.HeartBeat.Value =
-                (bool) highestDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuHeartBeat];
+                (bool) settingDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuHeartBeat];
 
-            highestDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuLastGasp];
+            settingDataItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuLastGasp];
             result.LastGasp.Value = 
-                (bool)highestDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuLastGasp];
+                (bool)settingDataItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuLastGasp];
         }
 
         // Validation runs after every value is set, so its result reflects the loaded combination.
@@ -262,8 +262,7 @@ internal class SrPowerSupplyDataHandler : FeatureDataHandlerBase, IFileDataHandl
         if (featureName == FeatureSet.SrPowerSupply.Enabled)
         {
             DataTable table = Script.GetData(featureName);
-            var featureTable = TemporaryStorage;
-            featureTable.FeatureEnabled = (bool) table.Rows[0][FeatureSet.SrPowerSupply.Enabled];
+            TemporaryStorage.FeatureEnabled = (bool) table.Rows[0][FeatureSet.SrPowerSupply.Enabled];
         }
         else if (featureName == FeatureSet.SrPowerSupply.Values)
         {

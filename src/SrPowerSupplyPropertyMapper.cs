@@ -34,15 +34,15 @@ internal static class SrPowerSupplyPropertyMapper
             throw new ArgumentException(FeatureGenericStrings.Validator_ViewModelIsNull);
         }
 
-        var thisRealModel = model as SrPowerSupplyViewModelData;
-        if (thisRealModel == null)
+        var srPowerSupplyViewModel = model as SrPowerSupplyViewModelData;
+        if (srPowerSupplyViewModel == null)
         {
             // The message names the FeatureId of the model that was passed, not the expected type,
             // to show which feature was routed here by mistake.
             throw new InvalidCastException(string.Format(FeatureGenericStrings.Validator_ViewModelTypeIncorrect, model.FeatureId));
         }
 
-        (properties as IPropertiesSrPowerSupply).LoadFromDeviceProperties(thisRealModel);
+        (properties as IPropertiesSrPowerSupply).LoadFromDeviceProperties(srPowerSupplyViewModel);
     }
 
     /// <summary>

@@ -204,10 +204,10 @@ namespace FeatureSrPowerSupply
             // The backing field is set directly rather than through FeatureEnabled, so no change
             // is announced while the object is still being built.
             this._enabled = false;
-            ((Parameter<bool>)this.Parameters[FeatureSet.SrPowerSupply.SrPsuCurrentSelect]).Value = false;
-            ((Parameter<bool>)this.Parameters[FeatureSet.SrPowerSupply.SrPsuAutoDisable]).Value = false;
-            ((Parameter<bool>)this.Parameters[FeatureSet.SrPowerSupply.SrPsuHeartBeat]).Value = false;
-            ((Parameter<bool>)this.Parameters[FeatureSet.SrPowerSupply.SrPsuLastGasp]).Value = false;
+            this.CurrentSelect.Value = false;
+            this.AutoDisable.Value = false;
+            this.HeartBeat.Value = false;
+            this.LastGasp.Value = false;
         }
     }
 }
